@@ -1,0 +1,29 @@
+using UnityEngine;
+
+/** The RotateCW turns the camera a quarter turn clockwise, to the pause menu. The input is locked while it turns.
+ */
+public class RotateCW : MonoBehaviour {
+
+	private const float rotationSpeed = 5;
+	private const float rotationAngle = 90;
+	private float rotationCount;
+	private bool rotating;
+
+	public void rotate() {
+		rotating = true;
+		gameObject.GetComponent<InputController>().lockInput();
+	}
+
+	void Update () {
+		if(rotating) {
+			transform.Rotate(0, rotationSpeed, 0);
+			rotationCount += rotationSpeed;
+
+			if(rotationCount >= rotationAngle) {
+				rotationCount = 0;
+				rotating = false;
+				gameObject.GetComponent<InputController>().unlockInput();
+			}
+		}
+	}
+}
