@@ -82,7 +82,6 @@ public class InputController : MonoBehaviour {
 			RaycastHit hit;
 			if (Physics.Raycast(ray, out hit, range)) {
 				GameObject go = hit.collider.gameObject;
-				go = hit.collider.gameObject;
 				
 				if(go.tag.Equals(resumeObject.tag)) {
 					resumeObject.renderer.material.color = Color.red;

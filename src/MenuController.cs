@@ -133,7 +133,6 @@ public class MenuController : MonoBehaviour {
 				RaycastHit hit;
 				if (Physics.Raycast(ray, out hit, range)) {
 					GameObject hitGO = hit.collider.gameObject;
-					hitGO = hit.collider.gameObject;
 					hitGO.renderer.material.color = Color.red;
 					if(lastHitGo == null) {
 						lastHitGo = hitGO;
