@@ -53,9 +53,9 @@ public class InputController : MonoBehaviour {
 
 					else if(goTag.Equals("ResumeMenuItem")) {
 						Camera.main.GetComponent<RotateCCW>().rotate();
-						GameObject go1 = GameObject.FindWithTag("Pause Button");
-						go1.renderer.enabled = true;
-						go1.collider.enabled = true;
+						GameObject pauseButton = GameObject.FindWithTag("Pause Button");
+						pauseButton.renderer.enabled = true;
+						pauseButton.collider.enabled = true;
 						paused = false;
 					}
 
