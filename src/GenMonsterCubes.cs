@@ -72,7 +72,7 @@ public class GenMonsterCubes : MonoBehaviour {
 			numMonsterPairs = 4;
 		}
 
-		if(numMonsterPairs == 12) {
+		if(numMonsterPairs == MenuController.hardNumMatches) {
 			numRows = 4;
 			distFromCam += defaultCube.transform.localScale.x;
 		}
